@@ -621,8 +621,8 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
             {
                 //支出
                 mmy_sql = "update SystemUsers " +
-                " set xynd  = xynd + " + vActionMoney +
-                " ," + "CashNumber  = CashNumber + " + vActionMoney +
+                " set xynd  = xynd - " + vActionMoney +
+                " ," + "CashNumber  = CashNumber - " + vActionMoney +
                 "  where  CoNo='" + mcono + "' and userid = '" + vUserid + "' ";
             }
 

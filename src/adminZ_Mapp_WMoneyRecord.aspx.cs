@@ -78,30 +78,28 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
             myCommand.Fill(myDataSet, "tmWin");
 
             double TmpPage;
-            // The division is integer division before the +1, so the result is always at least 1.
-            // For example, 25 rows at 10 per page give 25/10+1 = 3, and 20 rows also give 20/10+1
-            // = 3.
-            TmpPage = myDataSet.Tables["tmWin"].Rows.Count / (PageRow * PageCol) + 1;
+            // Integer division of (rows - 1) before the +1: 20 rows at 10 per page give 2 pages,
+            // 25 rows give 3, and no rows still give 1.
+            TmpPage = (myDataSet.Tables["tmWin"].Rows.Count - 1) / (PageRow * PageCol) + 1;
             LabPageCont.Text = TmpPage.ToString();
 
-            // The page drop-down is rebuilt only on the first load. On a postback it keeps its
-            // earlier items even if the row count has changed.
-            if (this.Page.IsPostBack == false)
+            // The page drop-down is rebuilt on every draw, so it follows the row count after a
+            // postback too.
+            //生成DropDownLis选项表
+            DDPage.Items.Clear();
+            for (int f = 0; f < TmpPage; f++)
             {
-                //生成DropDownLis选项表
-                DDPage.Items.Clear();
-                for (int f = 0; f < TmpPage; f++)
-                {
-                    int g = f + 1;
-                    DDPage.Items.Add(g.ToString());
-                }
-                // A requested page beyond the last one selects the last page in the drop-down, but
-                // the rows are still drawn from LNowPage, which can leave the table empty.
-                if (LNowPage > TmpPage)
-                    DDPage.Value = TmpPage.ToString();
-                else
-                    DDPage.Value = LNowPage.ToString();
+                int g = f + 1;
+                DDPage.Items.Add(g.ToString());
             }
+            // A requested page beyond the last one selects and draws the last page.
+            if (LNowPage > TmpPage)
+            {
+                DDPage.Value = TmpPage.ToString();
+                NowPage = (int)TmpPage;
+            }
+            else
+                DDPage.Value = LNowPage.ToString();
 
 
             HtmlTableRow tmpRow;
