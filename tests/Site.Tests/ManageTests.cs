@@ -29,7 +29,7 @@ public class ManageTests
         string html = browser.Get("WMoneyManage.aspx");
         Assert.Equal(mSite.Sql("SELECT group_concat(ActionId) FROM (SELECT ActionId " + Pending + " ORDER BY sysid DESC LIMIT 10)"), SiteFixture.Ids(html));
         Assert.DoesNotContain("Q0008", html);
-        Assert.Equal(mSite.Sql("SELECT total(ActionMoney * (OutIn = 0)) || '|' || total(ActionMoney * (OutIn = 1)) FROM (SELECT * " + Pending + " ORDER BY sysid DESC LIMIT 10)").Replace(".0", ""),
+        Assert.Equal(mSite.Sql("SELECT CAST(total(ActionMoney * (OutIn = 0)) AS INTEGER) || '|' || CAST(total(ActionMoney * (OutIn = 1)) AS INTEGER) FROM (SELECT * " + Pending + " ORDER BY sysid DESC LIMIT 10)"),
             SiteFixture.Find(html, "id=\"labMoneyIn\">(\\d+)") + "|" + SiteFixture.Find(html, "id=\"labMoneyOut\">(\\d+)"));
 
         foreach (var (type, outIn) in new[] { ("1", 1), ("2", 0) })

@@ -42,8 +42,9 @@ public sealed class SiteFixture : IDisposable
             {
                 if (http.GetAsync(BaseUrl + "Login.aspx").Result.StatusCode == HttpStatusCode.OK) break;
             }
-            catch (AggregateException) when (i < 120) { }
+            catch (AggregateException) { }
             Assert.False(mRun.HasExited, "run.sh ended");
+            Assert.True(i < 120, "Login.aspx did not answer 200");
             Thread.Sleep(1000);
         }
     }
