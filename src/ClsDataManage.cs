@@ -41,15 +41,15 @@ public class ClsDataManage
     }
 
     /// <summary>
-    /// 执行更新
+    /// 执行更新，返回受影响的行数
     /// </summary>
-    public void ExecuteDataUpdate(Page vPage, string vSql)
+    public int ExecuteDataUpdate(Page vPage, string vSql)
     {
         OleDbCommand my_mm = new OleDbCommand();
         my_mm.Connection = myConnection;
         my_mm.Transaction = myTransaction;
         my_mm.CommandText = vSql;
-        my_mm.ExecuteNonQuery();
+        return my_mm.ExecuteNonQuery();
     }
 
     /// <summary>

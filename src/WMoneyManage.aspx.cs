@@ -187,8 +187,8 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
     private void ShowData()
     {
         int _TdID = 0;
-        int ActionMoney = 0;
-        int ActionMoney2 = 0;
+        decimal ActionMoney = 0;
+        decimal ActionMoney2 = 0;
         try
         {
             //总数据量
@@ -343,11 +343,11 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
 
                         if (DR["OutIn"].ToString() == "0")
                         {
-                            ActionMoney = ActionMoney + int.Parse(DR["ActionMoney"].ToString());
+                            ActionMoney = ActionMoney + decimal.Parse(DR["ActionMoney"].ToString());
                         }
                         else
                         {
-                            ActionMoney2 = ActionMoney2 + int.Parse(DR["ActionMoney"].ToString());
+                            ActionMoney2 = ActionMoney2 + decimal.Parse(DR["ActionMoney"].ToString());
                         }
 
 
@@ -576,9 +576,14 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                         " ManageId= '" + mManageId + "'," +
                         "ManageName= '" + mManageName + "'," +
                         "ManageDate= '" + V_ManageDate + "'  " +
-                        " WHERE CoNo='" + mcono + "' and (sysid=" + vSysId + ")";
+                        " WHERE CoNo='" + mcono + "' and ActionOver=0 and (sysid=" + vSysId + ")";
 
-            ClsDataManage.ExecuteDataUpdate(this.Page, mmy_sql);
+            //已由他人审核
+            if (ClsDataManage.ExecuteDataUpdate(this.Page, mmy_sql) != 1)
+            {
+                ClsDataManage.TransactionRollback();
+                return (false);
+            }
 
 
             //添加相应记录
@@ -684,7 +689,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                         " ManageId= '" + mManageId + "'," +
                         "ManageName= '" + mManageName + "'," +
                         "ManageDate= '" + V_ManageDate + "'  " +
-                        " WHERE CoNo='" + mcono + "' and (sysid=" + vSysId + ")";
+                        " WHERE CoNo='" + mcono + "' and ActionOver=0 and (sysid=" + vSysId + ")";
 
             my_mm.ExecuteNonQuery();
 

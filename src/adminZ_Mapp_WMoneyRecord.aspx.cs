@@ -19,7 +19,7 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
     private void ShowData(int LNowPage)
     {
         int i = 0;
-        int mAddMoney = 0, mSubMoney = 0;
+        decimal mAddMoney = 0, mSubMoney = 0;
         try
         {
             NowPage = LNowPage;
@@ -206,15 +206,14 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
                             tmpRow.Controls.Add(mCell);
                         }
                         // The totals add up only the rows drawn on the current page, not the whole
-                        // filtered range. int.Parse throws on a non-integer amount, which ends the
-                        // loop and skips the totals.
+                        // filtered range.
                         if (tmrs["OutIn"].ToString() == "0")
                         {
-                            mSubMoney = mSubMoney + int.Parse(tmrs["ActionMoney"].ToString());
+                            mSubMoney = mSubMoney + decimal.Parse(tmrs["ActionMoney"].ToString());
                         }
                         else
                         {
-                            mAddMoney = mAddMoney + int.Parse(tmrs["ActionMoney"].ToString());
+                            mAddMoney = mAddMoney + decimal.Parse(tmrs["ActionMoney"].ToString());
                         }
 
 

@@ -18,13 +18,14 @@ public class RecordTests
         + SiteFixture.Find(html, "<option selected=\"selected\" value=\"(\\d+)\">\\d+</option>");
 
     [Fact]
-    public void DateRangeTakesBothEndDaysWhole()
+    public void DateRangeTakesBothEndDaysWholeWithTotals()
     {
-        foreach (var (id, date) in new[] { ("D-0", "2001-01-31 23:59:59"), ("D-1", "2001-02-01 00:00:00"), ("D-2", "2001-02-03 23:59:59"), ("D-3", "2001-02-04 00:00:00") })
-            mSite.AddRequest(id, date, 0, 1);
+        foreach (var (id, date, money) in new[] { ("D-0", "2001-01-31 23:59:59", 10m), ("D-1", "2001-02-01 00:00:00", 12.5m), ("D-2", "2001-02-03 23:59:59", 10m), ("D-3", "2001-02-04 00:00:00", 10m) })
+            mSite.AddRequest(id, date, 0, 1, money: money);
 
         string html = mSite.Admin().Get("adminZ_Mapp_WMoneyRecord.aspx?Pageid=1&date_start=2001-02-01&date_end=2001-02-03&SelOutInType=0&SelState=0");
         Assert.Equal("D-2,D-1", SiteFixture.Ids(html));
+        Assert.Equal("22.5|0", SiteFixture.Find(html, "id=\"labMoneyIn\">([^<]*)") + "|" + SiteFixture.Find(html, "id=\"labMoneyOut\">([^<]*)"));
     }
 
     [Fact]

@@ -71,10 +71,19 @@ public sealed class SiteFixture : IDisposable
     public string Sql(string sql) => Shell("sqlite3", Path.Combine(SiteDir, "App_Data", "money.db"), sql);
 
     // 新增一笔申请，返回 sysid
-    public string AddRequest(string actionId, string date, int outIn, int actionOver, string userid = "u1001", int money = 10)
+    public string AddRequest(string actionId, string date, int outIn, int actionOver, string userid = "u1001", decimal money = 10)
     {
         return Sql("INSERT INTO T_MoneyOutInSq (ActionId, CoNo, Userid, OutIn, ActionMoney, ActionOver, ActionDate, ManageDate) VALUES ('"
             + actionId + "', 'A001', '" + userid + "', " + outIn + ", " + money + ", " + actionOver + ", '" + date + "', '" + date + "'); SELECT last_insert_rowid();");
+    }
+
+    // 另一连接占住写锁 (BEGIN IMMEDIATE)，直到 ROLLBACK
+    public Process HoldWriteLock()
+    {
+        var p = Process.Start(new ProcessStartInfo("sqlite3", new[] { Path.Combine(SiteDir, "App_Data", "money.db") }) { RedirectStandardInput = true, RedirectStandardOutput = true });
+        p.StandardInput.WriteLine("BEGIN IMMEDIATE; SELECT 1;");
+        Assert.Equal("1", p.StandardOutput.ReadLine());
+        return p;
     }
 
     public Browser NewBrowser() => new Browser(BaseUrl);
