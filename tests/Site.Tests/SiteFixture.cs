@@ -15,6 +15,7 @@ public sealed class SiteFixture : IDisposable
 {
     public readonly string SiteDir = Directory.CreateTempSubdirectory("site").FullName;
     public readonly string BaseUrl;
+    private string DbPath => Path.Combine(SiteDir, "App_Data", "money.db");
     private readonly Process mRun;
 
     public SiteFixture()
@@ -22,7 +23,7 @@ public sealed class SiteFixture : IDisposable
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "run.sh"))) root = Path.GetDirectoryName(root);
         Shell("cp", "-r", Path.Combine(root, "src") + "/.", SiteDir);
-        File.Delete(Path.Combine(SiteDir, "App_Data", "money.db"));
+        File.Delete(DbPath);
 
         int port = FreePort();
         BaseUrl = "http://127.0.0.1:" + port + "/";
@@ -68,7 +69,7 @@ public sealed class SiteFixture : IDisposable
     }
 
     // 直接读写站点的数据库
-    public string Sql(string sql) => Shell("sqlite3", Path.Combine(SiteDir, "App_Data", "money.db"), sql);
+    public string Sql(string sql) => Shell("sqlite3", DbPath, sql);
 
     // 新增一笔申请，返回 sysid
     public string AddRequest(string actionId, string date, int outIn, int actionOver, string userid = "u1001", decimal money = 10)
@@ -80,7 +81,7 @@ public sealed class SiteFixture : IDisposable
     // 另一连接占住写锁 (BEGIN IMMEDIATE)，直到 ROLLBACK
     public Process HoldWriteLock()
     {
-        var p = Process.Start(new ProcessStartInfo("sqlite3", new[] { Path.Combine(SiteDir, "App_Data", "money.db") }) { RedirectStandardInput = true, RedirectStandardOutput = true });
+        var p = Process.Start(new ProcessStartInfo("sqlite3", new[] { DbPath }) { RedirectStandardInput = true, RedirectStandardOutput = true });
         p.StandardInput.WriteLine("BEGIN IMMEDIATE; SELECT 1;");
         Assert.Equal("1", p.StandardOutput.ReadLine());
         return p;
