@@ -45,11 +45,11 @@ public class ClsDataManage
     /// </summary>
     public int ExecuteDataUpdate(Page vPage, string vSql)
     {
-        OleDbCommand my_mm = new OleDbCommand();
-        my_mm.Connection = myConnection;
-        my_mm.Transaction = myTransaction;
-        my_mm.CommandText = vSql;
-        return my_mm.ExecuteNonQuery();
+        OleDbCommand my_cmd = new OleDbCommand();
+        my_cmd.Connection = myConnection;
+        my_cmd.Transaction = myTransaction;
+        my_cmd.CommandText = vSql;
+        return my_cmd.ExecuteNonQuery();
     }
 
     /// <summary>

@@ -32,13 +32,13 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
     private string mManageName;
 
     //备注
-    private HtmlSelect mLsitMemo;
+    private HtmlSelect mListMemo;
 
     //备注数组--收入
-    private ListItem[] lListItmeInArr;
+    private ListItem[] lListItemInArr;
 
     //备注数组--支出
-    private ListItem[] lListItmeOutArr;
+    private ListItem[] lListItemOutArr;
 
    
 
@@ -106,7 +106,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                 myConnection.Open();
 
                 //列出备注
-                lLsitMemo();
+                lListMemo();
 
                 //显示数据列表
                 ShowData();
@@ -129,7 +129,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
     /// <summary>
     /// 列出备注
     /// </summary>
-    private void lLsitMemo()
+    private void lListMemo()
     {
         //收入
         string sql = "SELECT sysid, ActionMemo, ActionOutIn FROM T_MoneyActionMemo   where ActionOutIn = 0 ";
@@ -140,18 +140,18 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
         DataView my_view = my_ds.Tables["ActionMemo"].DefaultView;
         int _count = my_view.Count;
 
-        lListItmeInArr = new ListItem[_count + 1];
+        lListItemInArr = new ListItem[_count + 1];
 
         //默认记录
-        lListItmeInArr[0] = new ListItem();
-        lListItmeInArr[0].Value = "0";
-        lListItmeInArr[0].Text = "";
+        lListItemInArr[0] = new ListItem();
+        lListItemInArr[0].Value = "0";
+        lListItemInArr[0].Text = "";
         for (int i = 0; i < _count; i++)
         {
-            lListItmeInArr[i + 1] = new ListItem();
+            lListItemInArr[i + 1] = new ListItem();
             DataRow DR = my_ds.Tables["ActionMemo"].Rows[i];
-            lListItmeInArr[i + 1].Text = DR["ActionMemo"].ToString();
-            lListItmeInArr[i + 1].Value = (i + 1).ToString();
+            lListItemInArr[i + 1].Text = DR["ActionMemo"].ToString();
+            lListItemInArr[i + 1].Value = (i + 1).ToString();
         }
 
 
@@ -165,18 +165,18 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
         my_view = my_ds.Tables["ActionMemo"].DefaultView;
         _count = my_view.Count;
 
-        lListItmeOutArr = new ListItem[_count + 1];
+        lListItemOutArr = new ListItem[_count + 1];
 
         //默认记录
-        lListItmeOutArr[0] = new ListItem();
-        lListItmeOutArr[0].Value = "0";
-        lListItmeOutArr[0].Text = "";
+        lListItemOutArr[0] = new ListItem();
+        lListItemOutArr[0].Value = "0";
+        lListItemOutArr[0].Text = "";
         for (int i = 0; i < _count; i++)
         {
-            lListItmeOutArr[i + 1] = new ListItem();
+            lListItemOutArr[i + 1] = new ListItem();
             DataRow DR = my_ds.Tables["ActionMemo"].Rows[i];
-            lListItmeOutArr[i + 1].Text = DR["ActionMemo"].ToString();
-            lListItmeOutArr[i + 1].Value = (i + 1).ToString();
+            lListItemOutArr[i + 1].Text = DR["ActionMemo"].ToString();
+            lListItemOutArr[i + 1].Value = (i + 1).ToString();
         }
     }
 
@@ -187,8 +187,8 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
     private void ShowData()
     {
         int _TdID = 0;
-        decimal ActionMoney = 0;
-        decimal ActionMoney2 = 0;
+        decimal ActionMoneyIn = 0;
+        decimal ActionMoneyOut = 0;
         try
         {
             //总数据量
@@ -325,7 +325,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                             TD.InnerHtml = "<P align=\"center\" " + sActionOver + "> " + HttpUtility.HtmlEncode(DR["ActionMoney"].ToString()) + "</P>";
                             TR.Controls.Add(TD);
 
-                            mySelect.Items.AddRange(lListItmeInArr);
+                            mySelect.Items.AddRange(lListItemInArr);
                         }
                         else
                         {
@@ -338,16 +338,16 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                             TD.InnerHtml = "<P align=\"center\"></P>";
                             TR.Controls.Add(TD);
 
-                            mySelect.Items.AddRange(lListItmeOutArr);
+                            mySelect.Items.AddRange(lListItemOutArr);
                         }
 
                         if (DR["OutIn"].ToString() == "0")
                         {
-                            ActionMoney = ActionMoney + decimal.Parse(DR["ActionMoney"].ToString());
+                            ActionMoneyIn = ActionMoneyIn + decimal.Parse(DR["ActionMoney"].ToString());
                         }
                         else
                         {
-                            ActionMoney2 = ActionMoney2 + decimal.Parse(DR["ActionMoney"].ToString());
+                            ActionMoneyOut = ActionMoneyOut + decimal.Parse(DR["ActionMoney"].ToString());
                         }
 
 
@@ -392,8 +392,8 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                 }
             }
 
-            labMoneyIn.Text = ActionMoney.ToString();
-            labMoneyOut.Text = ActionMoney2.ToString();
+            labMoneyIn.Text = ActionMoneyIn.ToString();
+            labMoneyOut.Text = ActionMoneyOut.ToString();
         }
         catch (OleDbException ex)
         {
@@ -459,7 +459,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
         {
 
            //更新备注
-            lLsitMemo();
+            lListMemo();
 
 
             sValue = this.TxtButDataY.Value;
@@ -471,7 +471,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                     ItemValue = my_str.Substring(0, my_str.IndexOf("="));
                     MsgValue = my_str.Substring(my_str.IndexOf("=") + 1);
 
-                    ButDataToBaseA(ItemValue, lListItmeInArr[int.Parse(MsgValue)].Text);
+                    ButDataToBaseA(ItemValue, lListItemInArr[int.Parse(MsgValue)].Text);
                 }
             }
 
@@ -484,7 +484,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                     ItemValue = my_str.Substring(0, my_str.IndexOf("="));
                     MsgValue = my_str.Substring(my_str.IndexOf("=") + 1);
 
-                    ButDataToBaseB(ItemValue, lListItmeOutArr[int.Parse(MsgValue)].Text);
+                    ButDataToBaseB(ItemValue, lListItemOutArr[int.Parse(MsgValue)].Text);
                 }
             }
 
@@ -663,7 +663,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
     private bool ButDataToBaseB(string vSysId, string vActionMemo)
     {
         OleDbTransaction transaction = null;
-        OleDbCommand my_mm = new OleDbCommand();
+        OleDbCommand my_cmd = new OleDbCommand();
 
         try
         {
@@ -674,8 +674,8 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                 return (false);
             }
 
-            my_mm.Transaction = transaction;
-            my_mm.Connection = this.myConnection;
+            my_cmd.Transaction = transaction;
+            my_cmd.Connection = this.myConnection;
 
             //设置时间
             System.DateTime ATime = ClsGetNow.GetNowTimeZone(Application["TimeZone"].ToString());
@@ -683,7 +683,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
 
 
             //状态变为2
-            my_mm.CommandText = "Update T_MoneyOutInSq " +
+            my_cmd.CommandText = "Update T_MoneyOutInSq " +
                         " set ActionOver=2," +
                         "ActionMemo= '" + vActionMemo.Replace("'", "''") + "', " +
                         " ManageId= '" + mManageId + "'," +
@@ -691,7 +691,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
                         "ManageDate= '" + V_ManageDate + "'  " +
                         " WHERE CoNo='" + mcono + "' and ActionOver=0 and (sysid=" + vSysId + ")";
 
-            my_mm.ExecuteNonQuery();
+            my_cmd.ExecuteNonQuery();
 
             return (true);
         }

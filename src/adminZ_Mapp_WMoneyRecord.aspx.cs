@@ -19,7 +19,7 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
     private void ShowData(int LNowPage)
     {
         int i = 0;
-        decimal mAddMoney = 0, mSubMoney = 0;
+        decimal mOutMoney = 0, mInMoney = 0;
         try
         {
             NowPage = LNowPage;
@@ -209,11 +209,11 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
                         // filtered range.
                         if (tmrs["OutIn"].ToString() == "0")
                         {
-                            mSubMoney = mSubMoney + decimal.Parse(tmrs["ActionMoney"].ToString());
+                            mInMoney = mInMoney + decimal.Parse(tmrs["ActionMoney"].ToString());
                         }
                         else
                         {
-                            mAddMoney = mAddMoney + decimal.Parse(tmrs["ActionMoney"].ToString());
+                            mOutMoney = mOutMoney + decimal.Parse(tmrs["ActionMoney"].ToString());
                         }
 
 
@@ -240,10 +240,10 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
                     }
                 }
             }
-            // Rows with OutIn 0 are summed into mSubMoney and shown in labMoneyIn. All other OutIn
-            // values go into mAddMoney and are shown in labMoneyOut.
-            labMoneyIn.Text = mSubMoney.ToString();
-            labMoneyOut.Text = mAddMoney.ToString();
+            // Rows with OutIn 0 are summed into mInMoney and shown in labMoneyIn. All other OutIn
+            // values go into mOutMoney and are shown in labMoneyOut.
+            labMoneyIn.Text = mInMoney.ToString();
+            labMoneyOut.Text = mOutMoney.ToString();
         }
         catch (OleDbException ex)
         {
@@ -266,10 +266,10 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
 
 
             myConnection = new OleDbConnection(Application["MySqlConn"].ToString());
-            SystemItemClass SuperSystemItemClass = new SystemItemClass(Application["TimeZone"].ToString());
-            SuperSystemItemClass.SqlConn = Application["MySqlConn"].ToString();
+            SystemItemClass mySystemItemClass = new SystemItemClass(Application["TimeZone"].ToString());
+            mySystemItemClass.SqlConn = Application["MySqlConn"].ToString();
 
-            if (!SuperSystemItemClass.Manage_Login_Verification(this.Page, Application["ManageLogoutUrl"].ToString()))
+            if (!mySystemItemClass.Manage_Login_Verification(this.Page, Application["ManageLogoutUrl"].ToString()))
             {
                 return;
             }
@@ -385,7 +385,7 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
     /// only when both the company and the sysid match. It returns false after reporting the error
     /// in an alert, so the remaining ids in the batch are still tried.
     /// </summary>
-    private bool ButDataToBase(string vActionId)
+    private bool ButDataToBase(string vSysId)
     {
         try
         {
@@ -405,7 +405,7 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
             myCommand.Parameters.AddWithValue("@CoNo", mcono);
             // A sysid that is not a number makes int.Parse throw, and the general catch reports
             // it.
-            myCommand.Parameters.AddWithValue("@sysid", int.Parse(vActionId));
+            myCommand.Parameters.AddWithValue("@sysid", int.Parse(vSysId));
 
             myCommand.ExecuteNonQuery();
 
