@@ -463,7 +463,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
 
 
             sValue = this.TxtButDataY.Value;
-            my_Value = sValue.Split(char.Parse("&"));
+            my_Value = sValue.Split('&');
             foreach (string my_str in my_Value)
             {
                 if (my_str != "")
@@ -476,7 +476,7 @@ public partial class adminZ_Mapp_WMoneyManage : System.Web.UI.Page
             }
 
             sValue = this.TxtButDataN.Value;
-            my_Value = sValue.Split(char.Parse("&"));
+            my_Value = sValue.Split('&');
             foreach (string my_str in my_Value)
             {
                 if (my_str != "")

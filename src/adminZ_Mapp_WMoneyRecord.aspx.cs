@@ -77,7 +77,7 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
             myDataSet = new DataSet();
             myCommand.Fill(myDataSet, "tmWin");
 
-            double TmpPage;
+            int TmpPage;
             // Integer division of (rows - 1) before the +1: 20 rows at 10 per page give 2 pages,
             // 25 rows give 3, and no rows still give 1.
             TmpPage = (myDataSet.Tables["tmWin"].Rows.Count - 1) / (PageRow * PageCol) + 1;
@@ -96,7 +96,7 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
             if (LNowPage > TmpPage)
             {
                 DDPage.Value = TmpPage.ToString();
-                NowPage = (int)TmpPage;
+                NowPage = TmpPage;
             }
             else
                 DDPage.Value = LNowPage.ToString();
@@ -348,18 +348,16 @@ public partial class adminZ_Mapp_WMoneyRecord : System.Web.UI.Page
             // TxtButData holds sysid values joined by '&'. The empty pieces left by leading,
             // trailing or doubled separators are skipped.
             string TmpDataStr = TxtButData.Value;
-            char[] TmpDataStr1 = { char.Parse("&") };
-            string[] TmpDataStr2 = TmpDataStr.Split(TmpDataStr1);
+            string[] TmpDataArr = TmpDataStr.Split('&');
 
             // One connection stays open for all the updates and the redraw that follows. It is
             // closed only when no exception has occurred.
             myConnection.Open();
-            foreach (string TmpDataStr3 in TmpDataStr2)
+            foreach (string TmpSysId in TmpDataArr)
             {
-                if (TmpDataStr3 != "")
+                if (TmpSysId != "")
                 {
-                    string TmpStr = TmpDataStr3;
-                    ButDataToBase(TmpStr);
+                    ButDataToBase(TmpSysId);
                 }
             }
 
